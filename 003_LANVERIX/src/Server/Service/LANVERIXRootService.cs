@@ -1,0 +1,158 @@
+using System;
+using System.Linq;
+using System.ServiceModel;
+using LANVERIX.Models;
+using System.IO;
+using LANVERIX.Server.Config;
+using LANVERIX.Server.Profile;
+using LANVERIX.ServiceBridge;
+
+namespace LANVERIX.Server.Service
+{
+    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Single, InstanceContextMode = InstanceContextMode.Single)]
+    public class LANVERIXRootService : ICSLMRootService
+    {
+        LANVERIX.ServiceBridge.LANVERIXServiceBridgeHost lanverixHost;
+        LANVERIX.ServiceBridge.LicenseManagerServiceHost lmHost;
+
+        bool isRunning;
+
+        public LANVERIXRootService()
+        {
+
+        }
+
+        public string Check()
+        {
+            return "ready";
+        }
+
+        public void ConfigureAccount(Account account)
+        {
+            ServerConfigFile.Current.CurrentAccountId = account.AccountId;
+            ServerConfigFile.SaveCurrent();
+            var profile = AccountProfile.Create(account);
+            profile.Close();
+            this.ResetService();
+        }
+
+        public Account GetAccount()
+        {
+            var cfg = ServerConfigFile.Current;
+            if (cfg == null || cfg.CurrentAccountId == 0)
+            {
+                return null;
+            }
+            return AccountProfile.CreateAccount(cfg.CurrentAccountId);
+        }
+
+        public ServerConfig GetConfig()
+        {
+            return ServerConfigFile.Current;
+        }
+
+        public bool IsConfigured()
+        {
+            return File.Exists(ServerConfigFile.DefaultFileName);
+        }
+
+        public bool IsServiceRunning()
+        {
+            return this.isRunning;
+        }
+
+        public void SetConfig(ServerConfig config)
+        {
+            ServerConfigFile.Current.Assign(config);
+            ServerConfigFile.SaveCurrent();
+            this.ResetService();
+        }
+
+        private void ResetService()
+        {
+            bool isRunning = false;
+            if (LANVERIX.ServiceBridge.ServiceContext.Current != null)
+            {
+                isRunning = LANVERIX.ServiceBridge.ServiceContext.Current.IsRunning;
+            }
+            if (isRunning)
+            {
+                LANVERIX.ServiceBridge.ServiceContext.Current.StopServer();
+            }
+
+            StopService();
+            StartService();
+
+            try
+            {
+                var serviceContext = LANVERIX.ServiceBridge.ServiceContext.Current;
+                serviceContext?.Init(ServerConfigFile.Current);
+                if (isRunning)
+                {
+                    serviceContext?.StartServer();
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggingContext.Current.Error("Failed to reset service: " + ex.Message);
+            }
+        }
+
+        public StartupResult StartService()
+        {
+            if (!IsConfigured())
+            {
+                return StartupResult.NotConfigured;
+            }
+
+            StopService();
+            try
+            {
+                ServiceContext.Current = new LocalLANVERIXService();
+                ServiceContext.Current.Init(ServerConfigFile.Current);
+
+                lanverixHost = new LANVERIX.ServiceBridge.LANVERIXServiceBridgeHost();
+                lmHost = new LANVERIX.ServiceBridge.LicenseManagerServiceHost();
+                lanverixHost.Open();
+                lmHost.Open();
+                isRunning = true;
+                return StartupResult.Success;
+            }
+            catch (Exception ex)
+            {
+                LoggingContext.Current.Error("Error starting LANVERIXRootService: " + ex.Message);
+            }
+            return StartupResult.Error;
+        }
+
+        public void StopService()
+        {
+            isRunning = false;
+            try
+            {
+                try
+                {
+                    this.lanverixHost?.Close();
+                }
+                catch
+                {
+
+                }
+
+                try
+                {
+                    this.lmHost?.Close();
+                }
+                catch
+                {
+
+                }
+            }
+            finally
+            {
+                this.lanverixHost = null;
+                this.lmHost = null;
+            }
+        }
+    }
+}

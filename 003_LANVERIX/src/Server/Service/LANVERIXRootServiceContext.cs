@@ -1,0 +1,7 @@
+namespace LANVERIX.Server.Service
+{
+    public static class LANVERIXRootServiceContext
+    {
+        public static ICSLMRootService Current { get; set; }
+    }
+}

@@ -1,0 +1,237 @@
+using LANVERIX.Helpers;
+using LANVERIX.Models;
+using LANVERIX.Server;
+using LANVERIX.Server.Service.LicenseManager;
+using LANVERIX.WebService;
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading;
+
+namespace LANVERIX.ServiceBridge
+{
+    [System.ServiceModel.ServiceBehavior(ConcurrencyMode = System.ServiceModel.ConcurrencyMode.Reentrant, InstanceContextMode = System.ServiceModel.InstanceContextMode.Single)]
+    public class LicenseManagerService : ILicenseManager, System.ComponentModel.INotifyPropertyChanged
+    {
+        //License Manager Database
+        public ObservableCollection<CheckOut> CheckOuts { get { return ServiceContext.Current.Manager.CheckOuts; } }
+        public ObservableCollection<Group> Groups { get { return ServiceContext.Current.Manager.Groups; } }
+        public ObservableCollection<ProductKey> ProductKeys { get { return ServiceContext.Current.Manager.ProductKeys; } }
+        public ObservableCollection<Product> Products { get { return ServiceContext.Current.Manager.Products; } }
+        public ObservableCollection<Session> Sessions { get { return ServiceContext.Current.Manager.Sessions; } }
+        
+        public event PropertyChangedEventHandler PropertyChanged;
+        
+
+        public LicenseManagerService()
+        {
+            ServiceContext.Current.Manager.Groups.CollectionChanged += (sender, args) =>
+            {
+                switch (args.Action)
+                {
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.GroupAdded((Group)args.NewItems[0]), GetCallback());
+                        break;
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.GroupDeleted((Group)args.OldItems[0]), GetCallback());
+                        break;
+                }
+            };
+
+            ServiceContext.Current.Manager.CheckOuts.CollectionChanged += (sender, args) =>
+            {
+                switch (args.Action)
+                {
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.CheckOutAdded((CheckOut)args.NewItems[0]), GetCallback());
+                        break;
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.CheckOutReturned((CheckOut)args.OldItems[0]), GetCallback());
+                        break;
+                }
+            };
+
+            ServiceContext.Current.Manager.Products.CollectionChanged += (sender, args) =>
+            {
+                switch (args.Action)
+                {
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductAddedOrUpdated((Product)args.NewItems[0]), GetCallback());
+                        break;
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductDeleted((Product)args.OldItems[0]), GetCallback());
+                        break;
+                }
+            };
+
+            ServiceContext.Current.Manager.Sessions.CollectionChanged += (sender, args) =>
+            {
+                switch (args.Action)
+                {
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.SessionAdded((Session)args.NewItems[0]), GetCallback());
+                        break;
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.SessionDeleted((Session)args.OldItems[0]), GetCallback());
+                        break;
+                }
+            };
+
+            ServiceContext.Current.Manager.ProductKeys.CollectionChanged += (sender, args) =>
+            {
+                switch (args.Action)
+                {
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductKeyAdded((ProductKey)args.NewItems[0]), GetCallback());
+                        break;
+                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductKeyDeleted((ProductKey)args.OldItems[0]), GetCallback());
+                        break;
+                }
+            };
+        }
+
+        private ILicenseManagerCallback GetCallback()
+        {
+            ILicenseManagerCallback callback;
+            try
+            {
+                callback = System.ServiceModel.OperationContext.Current?.GetCallbackChannel<ILicenseManagerCallback>();
+            }
+            catch(Exception ex)
+            {
+                LoggingContext.Current.Error("Error getting LicenseManagerCallback: " + ex.Message);
+                return null;
+            }
+
+            return callback;
+        }
+
+        public void AddGroup(Group group)
+        {
+            ServiceContext.Current.Manager.AddGroup(group);
+        }
+
+        public void AddLog(LogAction action, string message)
+        {
+            ServiceContext.Current.Manager.AddLog(action, message);
+        }
+
+        public void AddOrUpdateProduct(Product product)
+        {
+            ServiceContext.Current.Manager.AddOrUpdateProduct(product);
+        }
+
+        public void AddProduct(Product product)
+        {
+            ServiceContext.Current.Manager.AddProduct(product);
+        }
+
+        public void AddProductKey(ProductKey pk)
+        {
+            ServiceContext.Current.Manager.AddProductKey(pk);
+        }
+
+        public void AddSession(Session session)
+        {
+            ServiceContext.Current.Manager.AddSession(session);
+        }
+
+        public CheckOut CheckOutLicense(Session session, Group group, Product product)
+        {
+            return ServiceContext.Current.Manager.CheckOutLicense(session, group, product);
+        }
+
+        public void Close()
+        {
+            ServiceContext.Current.Manager.Close();
+        }
+
+        public void CloseSession(Session session)
+        {
+            ServiceContext.Current.Manager.CloseSession(session);
+        }
+
+        public void DeleteGroup(Group group)
+        {
+             ServiceContext.Current.Manager.DeleteGroup(group);
+        }
+
+        public void DeleteProduct(Product product)
+        {
+            ServiceContext.Current.Manager.DeleteProduct(product);
+        }
+
+        public void DeleteProductKey(ProductKey pk)
+        {
+            ServiceContext.Current.Manager.DeleteProductKey(pk);
+        }
+
+        public void DeleteSession(Session session)
+        {
+            ServiceContext.Current.Manager.DeleteSession(session);
+        }
+
+        public void Populate()
+        {
+            var cb = GetCallback();
+            if (cb == null) return;
+
+            new Thread(() =>
+            {
+                Thread.Sleep(100); //tiny sleep to make sure cb was accessible by the client.
+                foreach (Product p in ServiceContext.Current.Manager.Products)
+                {
+                    cb.ProductAddedOrUpdated(p);
+                }
+                foreach (Group g in ServiceContext.Current.Manager.Groups)
+                {
+                    cb.GroupAdded(g);
+                }
+                foreach (ProductKey p in ServiceContext.Current.Manager.ProductKeys)
+                {
+                    cb.ProductKeyAdded(p);
+                }
+                foreach (Session s in ServiceContext.Current.Manager.Sessions)
+                {
+                    cb.SessionAdded(s);
+                }
+                foreach (CheckOut c in ServiceContext.Current.Manager.CheckOuts)
+                {
+                    cb.CheckOutAdded(c);
+                }
+            }).Start();
+        }
+
+        public CheckOutRenewal Renew(CheckOut checkOut)
+        {
+            return ServiceContext.Current.Manager.Renew(checkOut);
+        }
+
+        public void ReturnCheckedOutLicense(CheckOut checkOut)
+        {
+            ServiceContext.Current.Manager.ReturnCheckedOutLicense(checkOut);
+        }
+
+        public void UpdateGroup(Group group)
+        {
+            ServiceContext.Current.Manager.UpdateGroup(group);
+        }
+
+        public void UpdateProduct(Product product)
+        {
+            ServiceContext.Current.Manager.UpdateProduct(product);
+        }
+
+        public void UpdateProductKey(ProductKey pk)
+        {
+            ServiceContext.Current.Manager.UpdateProductKey(pk);
+        }
+
+        public void UpdateSession(Session session)
+        {
+            ServiceContext.Current.Manager.UpdateSession(session);
+        }
+    }
+}
