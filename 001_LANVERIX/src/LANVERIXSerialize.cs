@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using Jalnerel.General.Extensions.IEnumerable;
-using Jalnerel.General.Extensions.String;
 
 namespace LANVERIX
 {

@@ -2,7 +2,6 @@ using System;
 using Jalnerel.General.Data;
 using LANVERIX.Models;
 using System.Text;
-using Jalnerel.General.Extensions.IEnumerable;
 using Jalnerel.General.Text;
 
 namespace LANVERIX.ServerMessages

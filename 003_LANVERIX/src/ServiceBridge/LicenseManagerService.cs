@@ -1,8 +1,6 @@
-using LANVERIX.Helpers;
 using LANVERIX.Models;
 using LANVERIX.Server;
 using LANVERIX.Server.Service.LicenseManager;
-using LANVERIX.WebService;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

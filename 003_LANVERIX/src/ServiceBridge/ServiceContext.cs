@@ -1,6 +1,5 @@
 using LANVERIX.Server;
 using LANVERIX.Server.Config;
-using LANVERIX.Server.Logging;
 using LANVERIX.Server.Service;
 
 namespace LANVERIX.ServiceBridge

@@ -135,7 +135,7 @@ namespace LANVERIX.Server.LicenseManager
             // call throws, the in-memory collections stay unchanged.
             db.AddProductKey(pk);
             ProductKeys.Add(pk);
-            AddLog(LogAction.AddProductKey, $"Key={pk.KeyString}, Id={pk.Id}, ValidTo={pk.ValidTo}");
+            AddLog(LogAction.ProductKeyAdded, $"Key={pk.KeyString}, Id={pk.Id}, ValidTo={pk.ValidTo}");
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace LANVERIX.Server.LicenseManager
             // Removal matches by Id, so a different instance of the same key still removes the
             // held one. If nothing matches, Remove(null) returns false without throwing.
             ProductKeys.Remove(ProductKeys.FirstOrDefault(o => o.Id == pk.Id));
-            AddLog(LogAction.DeleteProductKey, $"Key={pk.KeyString}, Id={pk.Id}, ValidTo={pk.ValidTo}");
+            AddLog(LogAction.ProductKeyDeleted, $"Key={pk.KeyString}, Id={pk.Id}, ValidTo={pk.ValidTo}");
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace LANVERIX.Server.LicenseManager
                 o.RegistrationId = pk.RegistrationId;
                 o.ValidTo = pk.ValidTo;
             }
-            AddLog(LogAction.UpdateProductKey, $"Key={pk.KeyString}, Id={pk.Id}, ValidTo={pk.ValidTo}");
+            AddLog(LogAction.ProductKeyUpdated, $"Key={pk.KeyString}, Id={pk.Id}, ValidTo={pk.ValidTo}");
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace LANVERIX.Server.LicenseManager
             }
             db.AddProduct(product);
             Products.Add(product);
-            AddLog(LogAction.AddProduct, $"Name={product.Name}, Id={product.Id}");
+            AddLog(LogAction.ProductAdded, $"Name={product.Name}, Id={product.Id}");
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace LANVERIX.Server.LicenseManager
         {
             db.DeleteProduct(product);
             Products.Remove(Products.FirstOrDefault(o => o.Id == product.Id));
-            AddLog(LogAction.DeleteProduct, $"Name={product.Name}, Id={product.Id}");
+            AddLog(LogAction.ProductDeleted, $"Name={product.Name}, Id={product.Id}");
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace LANVERIX.Server.LicenseManager
                 o.Name = product.Name;
                 o.PassCode = product.PassCode;
             }
-            AddLog(LogAction.UpdateProduct, $"Name={product.Name}, Id={product.Id}");
+            AddLog(LogAction.ProductUpdated, $"Name={product.Name}, Id={product.Id}");
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace LANVERIX.Server.LicenseManager
             }
             db.AddGroup(group);
             Groups.Add(group);
-            AddLog(LogAction.AddGroup, $"Name={group.Name}, Id={group.Id}");
+            AddLog(LogAction.GroupAdded, $"Name={group.Name}, Id={group.Id}");
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace LANVERIX.Server.LicenseManager
 
             db.DeleteGroup(group);
             Groups.Remove(Groups.FirstOrDefault(o => o.Id == group.Id));
-            AddLog(LogAction.DeleteGroup, $"Name={group.Name}, Id={group.Id}");
+            AddLog(LogAction.GroupDeleted, $"Name={group.Name}, Id={group.Id}");
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace LANVERIX.Server.LicenseManager
                 o.Description = group.Description;
                 o.Name = group.Name;
             }
-            AddLog(LogAction.UpdateGroup, $"Name={group.Name}, Id={group.Id}");
+            AddLog(LogAction.GroupUpdated, $"Name={group.Name}, Id={group.Id}");
         }
 
         /// <summary>
@@ -416,7 +416,7 @@ namespace LANVERIX.Server.LicenseManager
             // A new checkout gets the same 10-minute window that a renewal grants.
             db.AddCheckOut(checkOut);
             CheckOuts.Add(checkOut);
-            AddLog(LogAction.LicenseCheckedOut, $"Id={checkOut.Id}, GroupId={checkOut.GroupId}, ProductId={checkOut.ProductId}, " +
+            AddLog(LogAction.CheckedOut, $"Id={checkOut.Id}, GroupId={checkOut.GroupId}, ProductId={checkOut.ProductId}, " +
                                                 $"SessionId={checkOut.SessionId}, ValidTo={checkOut.ValidTo}");
             return checkOut;
         }
@@ -437,7 +437,7 @@ namespace LANVERIX.Server.LicenseManager
         {
             db.DeleteCheckOut(checkOut);
             CheckOuts.Remove(CheckOuts.FirstOrDefault(o => o.Id == checkOut.Id));
-            AddLog(LogAction.LicenseCheckedOut, $"Id={checkOut.Id}, GroupId={checkOut.GroupId}, ProductId={checkOut.ProductId}, " +
+            AddLog(LogAction.CheckOutReturned, $"Id={checkOut.Id}, GroupId={checkOut.GroupId}, ProductId={checkOut.ProductId}, " +
                                                 $"SessionId={checkOut.SessionId}, ValidTo={checkOut.ValidTo}");
         }
     }

@@ -91,7 +91,7 @@ namespace LANVERIX.Server.Profile
 
         private void Save()
         {
-            string txt = LANVERIX.Models.LANVERIXSerialize.Serialize(Account);
+            string txt = LANVERIXSerialize.Serialize(Account);
             File.WriteAllText(GetDataFilePath(Account.AccountId), txt);
         }
     }

@@ -15,19 +15,19 @@ namespace LANVERIX.Server.Validation
                 var pk = licManager.ProductKeys.FirstOrDefault(x => x.Id == checkOut.ProductKeyId);
                 if (pk == null)
                 {
-                    licManager.AddLog(Models.LogAction.MaintenanceRemovedLegacyCheckOut, $"Id={checkOut.Id}, reason=PK not found");
+                    licManager.AddLog(Models.LogAction.ForceReturned, $"Id={checkOut.Id}, reason=PK not found");
                     licManager.ReturnCheckedOutLicense(checkOut);
                     continue;
                 }
                 else if (pk.ValidTo <= DateTime.UtcNow)
                 {
-                    licManager.AddLog(Models.LogAction.MaintenanceRemovedLegacyCheckOut, $"Id={checkOut.Id}, reason=PK expired");
+                    licManager.AddLog(Models.LogAction.ForceReturned, $"Id={checkOut.Id}, reason=PK expired");
                     licManager.ReturnCheckedOutLicense(checkOut);
                     continue;
                 }
                 else if (!pk.GroupMembership.Contains(checkOut.GroupId))
                 {
-                    licManager.AddLog(Models.LogAction.MaintenanceRemovedLegacyCheckOut, $"Id={checkOut.Id}, reason=PK not member of group");
+                    licManager.AddLog(Models.LogAction.ForceReturned, $"Id={checkOut.Id}, reason=PK not member of group");
                     licManager.ReturnCheckedOutLicense(checkOut);
                     continue;
                 }

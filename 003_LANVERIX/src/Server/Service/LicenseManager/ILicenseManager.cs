@@ -1,11 +1,8 @@
-using LANVERIX.Helpers;
 using LANVERIX.Models;
 using System.ComponentModel;
-using LANVERIX.Server.Database;
 
 using System.ServiceModel;
 using System.Collections.ObjectModel;
-using LANVERIX.Server.WCF.ServiceModel;
 
 namespace LANVERIX.Server.Service.LicenseManager
 {
