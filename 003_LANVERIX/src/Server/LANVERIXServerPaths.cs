@@ -24,10 +24,14 @@ namespace LANVERIX.Server {
         static string CreateIfMissing(string path) {
             if (!Directory.Exists(path)) {
                 Directory.CreateDirectory(path);
-                var sec =  Directory.GetAccessControl(path);
-                var accessrule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
-                sec.AddAccessRule(accessrule);
-                Directory.SetAccessControl(path, sec);
+                try {
+                    var sec =  Directory.GetAccessControl(path);
+                    var accessrule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
+                    sec.AddAccessRule(accessrule);
+                    Directory.SetAccessControl(path, sec);
+                } catch (PlatformNotSupportedException) {
+                    // No Windows ACLs here (Mono): the folder keeps the rights it was made with.
+                }
             }
             return path;
         }
