@@ -50,7 +50,7 @@ namespace LANVERIX.ServerMessages
 					new ServerMessageValue ("checkoutid", tag.CheckOut.Id.ToString()),
 					new ServerMessageValue ("groupid", tag.CheckOut.GroupId.ToString()),
 					new ServerMessageValue ("productkeyid", tag.CheckOut.ProductKeyId.ToString()),
-					new ServerMessageValue ("productid", tag.CheckOut.ProductKeyId.ToString()),
+					new ServerMessageValue ("productid", tag.CheckOut.ProductId.ToString()),
 					new ServerMessageValue ("validto", tag.CheckOut.ValidTo.ToString(CultureInfo.InvariantCulture)),
 					new ServerMessageValue ("passcode", ServerMessageFromClient.Escaper.Escape(Convert.ToBase64String(tag.Product.PassCode)))
 				);

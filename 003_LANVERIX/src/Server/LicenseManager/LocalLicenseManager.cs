@@ -374,7 +374,14 @@ namespace LANVERIX.Server.LicenseManager
         public virtual void UpdateSession(Session session)
         {
             db.UpdateSession(session);
-            Sessions.Remove(session);
+            var o = Sessions.FirstOrDefault(k => k.Id == session.Id);
+            if (o != null && o != session)
+            {
+                o.Addr = session.Addr;
+                o.Established = session.Established;
+                o.IsValid = session.IsValid;
+                o.Riid = session.Riid;
+            }
             AddLog(LogAction.SessionUpdated,
                    $"Id={session.Id}, Addr={session.Addr}, Established={session.Established}");
         }

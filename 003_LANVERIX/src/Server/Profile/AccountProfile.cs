@@ -29,7 +29,7 @@ namespace LANVERIX.Server.Profile
         {
             try
             {
-                this.Database.Dispose();
+                this.Database?.Dispose();
             }
             catch (Exception x)
             {

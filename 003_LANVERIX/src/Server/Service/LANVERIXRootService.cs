@@ -31,6 +31,9 @@ namespace LANVERIX.Server.Service
         {
             ServerConfigFile.Current.CurrentAccountId = account.AccountId;
             ServerConfigFile.SaveCurrent();
+            // Signing in again to the running account: its store must be closed before it is
+            // opened here.
+            ServiceContext.Current?.Profile?.Close();
             var profile = AccountProfile.Create(account);
             profile.Close();
             this.ResetService();
@@ -108,6 +111,8 @@ namespace LANVERIX.Server.Service
             StopService();
             try
             {
+                // The service replaced here holds the account's store open; close it first.
+                ServiceContext.Current?.Profile?.Close();
                 ServiceContext.Current = new LocalLANVERIXService();
                 ServiceContext.Current.Init(ServerConfigFile.Current);
 

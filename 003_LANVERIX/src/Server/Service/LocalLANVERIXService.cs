@@ -36,6 +36,8 @@ namespace LANVERIX.Server.Service
             try
             {
                 this.config = config;
+                // The store allows one open at a time, so the profile of an earlier Init is closed.
+                this.Profile?.Close();
                 this.Profile = new AccountProfile(config.CurrentAccountId);
                 var localMngr = this.Manager as LocalLicenseManager;
                 localMngr?.SetDatabase(new LiteDBModelDBAbstraction(this.Profile.Database));
