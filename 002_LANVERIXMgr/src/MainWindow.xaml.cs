@@ -141,7 +141,8 @@ namespace LANVERIX.Mgr
 		private void changeAccount_Click(object sender, RoutedEventArgs e)
 		{
 			ChangeAccountWindow dlg = new ChangeAccountWindow(this);
-			dlg.ShowDialog();
+			if ( dlg.ShowDialog() == true )
+				LANVERIXRootServiceContext.Current.ConfigureAccount(dlg.Account);
 		}
 
 		private void registerProduct_Click(object sender, RoutedEventArgs e)
