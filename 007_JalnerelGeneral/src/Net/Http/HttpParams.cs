@@ -11,11 +11,6 @@ namespace Jalnerel.Net.Http
     {
         readonly List<KeyValuePair<string, string>> items = new List<KeyValuePair<string, string>>();
 
-        public IReadOnlyList<KeyValuePair<string, string>> Items
-        {
-            get { return items; }
-        }
-
         public HttpParams Add(string name, string value)
         {
             items.Add(new KeyValuePair<string, string>(name, value));
