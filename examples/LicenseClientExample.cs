@@ -28,15 +28,15 @@ namespace Examples
             var groups = (GetGroupsServerMessageReply)send($"get_groups:msg_version=1;sessionid={session.SessionId};");
             foreach (var group in groups.Groups)
                 Console.WriteLine($"  group {group.Id} {group.Name}: {group.Description}");
-            if (args.Length < 4)
-                return 0;
-
-            var license = (RequestLicenseServerMessageReply)send($"request_license:msg_version=1;sessionid={session.SessionId};groupid={args[2]};productid={args[3]};");
-            if (license.IsSuccess)
+            if (args.Length >= 4)
             {
-                var renewal = (RenewCheckOutServerMessageReply)send($"checkout_renew:msg_version=1;sessionid={session.SessionId};checkoutid={license.CheckOutId};isfirst=true;");
-                send($"checkout_renew:msg_version=1;sessionid={session.SessionId};checkoutid={license.CheckOutId};isfirst=false;prev_renewalid={renewal.RenewalId};");
-                send($"return_checkout:msg_version=1;sessionid={session.SessionId};checkoutid={license.CheckOutId};");
+                var license = (RequestLicenseServerMessageReply)send($"request_license:msg_version=1;sessionid={session.SessionId};groupid={args[2]};productid={args[3]};");
+                if (license.IsSuccess)
+                {
+                    var renewal = (RenewCheckOutServerMessageReply)send($"checkout_renew:msg_version=1;sessionid={session.SessionId};checkoutid={license.CheckOutId};isfirst=true;");
+                    send($"checkout_renew:msg_version=1;sessionid={session.SessionId};checkoutid={license.CheckOutId};isfirst=false;prev_renewalid={renewal.RenewalId};");
+                    send($"return_checkout:msg_version=1;sessionid={session.SessionId};checkoutid={license.CheckOutId};");
+                }
             }
             send($"close_session:msg_version=1;sessionid={session.SessionId};");
             return 0;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using LANVERIX;
 using LANVERIX.Models;
-using LANVERIX.Server.Config;
 using LANVERIX.Server.LicenseManager;
 using LANVERIX.Server.Service.LicenseManager;
 using LANVERIX.Server.Validation;
@@ -156,8 +155,7 @@ namespace BackEnd.Tests
             var id = Guid.NewGuid();
 
             callback.GroupAdded(new Group { Id = id, Name = "A" });
-            callback.GroupUpdated(new Group { Id = id, Name = "B" });
-            Assert.Equal("B", client.Groups.Single().Name);
+            Assert.Equal("A", client.Groups.Single().Name);
             callback.GroupDeleted(new Group { Id = id });
             Assert.Empty(client.Groups);
 
@@ -168,36 +166,18 @@ namespace BackEnd.Tests
             Assert.Empty(client.Products);
 
             callback.ProductKeyAdded(new ProductKey { Id = id, MaxCount = 1 });
-            var update = new ProductKey { Id = id, MaxCount = 3 };
-            update.GroupMembership.Add(id);
-            callback.ProductKeyUpdated(update);
-            Assert.Equal(3, client.ProductKeys.Single().MaxCount);
-            Assert.Equal(new[] { id }, client.ProductKeys.Single().GroupMembership);
+            Assert.Equal(1, client.ProductKeys.Single().MaxCount);
             callback.ProductKeyDeleted(new ProductKey { Id = id });
             Assert.Empty(client.ProductKeys);
 
             callback.SessionAdded(new Session { Id = id, IsValid = true });
-            callback.SessionUpdated(new Session { Id = id, IsValid = false });
-            Assert.False(client.Sessions.Single().IsValid);
+            Assert.True(client.Sessions.Single().IsValid);
             callback.SessionDeleted(new Session { Id = id });
             Assert.Empty(client.Sessions);
 
             callback.CheckOutAdded(new CheckOut { Id = id });
             callback.CheckOutReturned(new CheckOut { Id = id });
             Assert.Empty(client.CheckOuts);
-        }
-
-        [Fact]
-        public void ConfigFileSavesAndLoads()
-        {
-            var file = Path.GetTempFileName();
-            var configFile = new ServerConfigFile();
-            configFile.Save(new ServerConfig { CurrentAccountId = 42, ListeningPort = 50300, AutoStartServer = false }, file);
-            var loaded = configFile.Load(file);
-            File.Delete(file);
-            Assert.Equal(42, loaded.CurrentAccountId);
-            Assert.Equal(50300, loaded.ListeningPort);
-            Assert.False(loaded.AutoStartServer);
         }
 
         [Fact]

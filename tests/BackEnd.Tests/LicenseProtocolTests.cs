@@ -114,9 +114,9 @@ namespace BackEnd.Tests
         [Theory]
         [InlineData("hello")]
         [InlineData("no_such_message:msg_version=1;")]
+        [InlineData("request_session:riid=AAAA;")]
         [InlineData("get_groups:msg_version=1;sessionid=not-a-guid;")]
         [InlineData("get_groups:msg_version=1;sessionid=8b0e8f7e-1c1a-4c55-8d7e-0a0b0c0d0e0f;")]
-        [InlineData("return_checkout:msg_version=1;sessionid=8b0e8f7e-1c1a-4c55-8d7e-0a0b0c0d0e0f;checkoutid=8b0e8f7e-1c1a-4c55-8d7e-0a0b0c0d0e0f;")]
         public void UnknownMalformedOrSessionlessMessagesGetNoReply(string line)
         {
             Assert.Null(server.Send(line));

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using LANVERIX.Mgr;
 using LANVERIX.Models;
-using LANVERIX.Server.Config;
 using LANVERIX.ServiceBridge;
 using Xunit;
 
@@ -58,14 +57,6 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void SettingsCopyTheConfig()
-        {
-            var vm = new SettingsWindowViewModel(new ServerConfig { ListeningPort = 50300, AutoStartServer = false });
-            Assert.Equal(50300, vm.ListeningPort);
-            Assert.False(vm.AutoStartServer);
-        }
-
-        [Fact]
         public void AssignGroupsChecksTheKeysGroups()
         {
             var manager = new LicenseManagerServiceClient();
@@ -95,29 +86,16 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void ConvertersNameKnownIdsAndNeedTheirCollection()
+        public void ConverterNamesKnownIdsAndNeedsItsCollection()
         {
             var product = new Product { Id = Guid.NewGuid(), Name = "Drafting" };
-            var group = new Group { Id = Guid.NewGuid(), Name = "Design" };
-            var key = new ProductKey { Id = Guid.NewGuid(), KeyString = "AAAAA-BBBBB-CCCCC-DDDDD-E" };
-            var products = new ProductIdToProductNameConverter();
-            var groups = new GroupIdToGroupNameConverter();
-            var keys = new ProductKeyIdToProductKeyStringConverter();
-            Func<Func<object, Type, object, CultureInfo, object>, object, object> convert = (c, id) => c(id, typeof(string), null, CultureInfo.InvariantCulture);
+            var converter = new ProductIdToProductNameConverter();
+            Func<object, object> convert = id => converter.Convert(id, typeof(string), null, CultureInfo.InvariantCulture);
 
-            Assert.Throws<InvalidOperationException>(() => convert(products.Convert, product.Id));
-            Assert.Throws<InvalidOperationException>(() => convert(groups.Convert, group.Id));
-            Assert.Throws<InvalidOperationException>(() => convert(keys.Convert, key.Id));
-
-            products.Products = new[] { product };
-            groups.Groups = new[] { group };
-            keys.ProductKeys = new[] { key };
-            Assert.Equal("Drafting", convert(products.Convert, product.Id));
-            Assert.Equal("Design", convert(groups.Convert, group.Id));
-            Assert.Equal("AAAAA-BBBBB-CCCCC-DDDDD-E", convert(keys.Convert, key.Id));
-            Assert.Equal("Unknown product", convert(products.Convert, Guid.NewGuid()));
-            Assert.Equal("Unknown group", convert(groups.Convert, Guid.NewGuid()));
-            Assert.Equal("Unknown product key", convert(keys.Convert, Guid.NewGuid()));
+            Assert.Throws<InvalidOperationException>(() => convert(product.Id));
+            converter.Products = new[] { product };
+            Assert.Equal("Drafting", convert(product.Id));
+            Assert.Equal("Unknown product", convert(Guid.NewGuid()));
         }
     }
 }

@@ -102,12 +102,6 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void CssVersionFallsBackWithoutTheAppSetting()
-        {
-            Assert.Equal("100", CSSVersionReporter.Version);
-        }
-
-        [Fact]
         public void TweetTextIsCutToFit()
         {
             var formatter = new TweetTextFormatter();

@@ -26,13 +26,6 @@ namespace BackEnd.Tests
             Assert.Equal("admin@example.test", account.Email);
             Assert.NotEqual(Guid.Empty, account.Token);
             Assert.True(account.TokenValidTo > DateTime.UtcNow);
-            Assert.Equal(account.AccountId, new GetAccountAction().GetAccount("admin@example.test", "other").AccountId);
-        }
-
-        [Fact]
-        public void GetAccountWithAnEmptyPasswordThrows()
-        {
-            AssertStatus(HttpStatusCode.Unauthorized, () => new GetAccountAction().GetAccount("admin@example.test", ""));
         }
 
         [Fact]

@@ -22,7 +22,7 @@ namespace Jalnerel.Net.Http
         /// </summary>
         public string ToUrlEncoded()
         {
-            return string.Join("&", items.Select(x => Uri.EscapeDataString(x.Key) + "=" + Uri.EscapeDataString(x.Value ?? "")));
+            return string.Join("&", items.Select(x => Uri.EscapeDataString(x.Key) + "=" + Uri.EscapeDataString(x.Value)));
         }
     }
 

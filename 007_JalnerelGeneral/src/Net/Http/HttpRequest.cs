@@ -37,7 +37,7 @@ namespace Jalnerel.Net.Http
                 }
                 else
                 {
-                    ResponseData = client.DownloadString(query.Length == 0 ? Url : Url + "?" + query);
+                    ResponseData = client.DownloadString(Url + "?" + query);
                 }
             }
         }

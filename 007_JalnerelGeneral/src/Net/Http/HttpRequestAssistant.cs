@@ -27,7 +27,7 @@ namespace Jalnerel.Net.Http
             {
                 Url = baseUrl.TrimEnd('/') + "/" + path.TrimStart('/'),
                 Method = method,
-                Params = parameters ?? new HttpParams()
+                Params = parameters
             };
         }
 
