@@ -92,6 +92,7 @@ namespace LANVERIX.Mgr
 
 		private void moreInfo_Click(object sender, RoutedEventArgs e)
 		{
+			System.Diagnostics.Process.Start("http://www.vendor.example/lanverix");
 		}
 
 		private void stopServer_Click(object sender, RoutedEventArgs e)

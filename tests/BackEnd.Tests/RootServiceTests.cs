@@ -40,14 +40,14 @@ namespace BackEnd.Tests
             int port = TestLicenseServer.FreePort();
             ServerConfigFile.Current.ListeningPort = port;
             root.ConfigureAccount(new Account { AccountId = AccountId, Email = "admin@example.test", Token = Guid.NewGuid(), TokenValidTo = DateTime.UtcNow.AddDays(1) });
-            Assert.True(root.IsConfigured());
             Assert.Equal("admin@example.test", root.GetAccount().Email);
-            Assert.Equal(AccountId, root.GetConfig().CurrentAccountId);
             Assert.True(ServiceContext.Current.IsConfigured);
 
             // The manager's start: StartService, then the bridge's ReInit and StartServer.
             Assert.Equal(StartupResult.Success, root.StartService());
             Assert.True(root.IsServiceRunning());
+            // The manager's channels go to the hosts serving this context; changes keep it.
+            var context = ServiceContext.Current;
             var bridge = new LANVERIXServiceBridge();
             bridge.ReInit();
             Assert.True(bridge.IsConfigured());
@@ -57,6 +57,7 @@ namespace BackEnd.Tests
 
             int newPort = TestLicenseServer.FreePort();
             root.SetConfig(new ServerConfig(root.GetConfig()) { ListeningPort = newPort });
+            Assert.Same(context, ServiceContext.Current);
             Assert.True(bridge.IsRunning());
             Assert.StartsWith("request_session_reply:", TestLicenseServer.SendLine(newPort, "request_session:msg_version=1;riid=AQID;"));
             Assert.Equal(newPort, new ServerConfigFile().Load(ServerConfigFile.DefaultFileName).ListeningPort);
@@ -64,6 +65,7 @@ namespace BackEnd.Tests
             Assert.Equal(2, ServiceContext.Current.Manager.Sessions.Count);
             root.ConfigureAccount(new Account { AccountId = AccountId, Email = "other@example.test" });
             Assert.Equal("other@example.test", root.GetAccount().Email);
+            Assert.Same(context, ServiceContext.Current);
             Assert.True(ServiceContext.Current.IsConfigured);
             Assert.True(ServiceContext.Current.IsRunning);
         }

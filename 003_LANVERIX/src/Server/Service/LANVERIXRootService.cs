@@ -83,8 +83,12 @@ namespace LANVERIX.Server.Service
                 LANVERIX.ServiceBridge.ServiceContext.Current.StopServer();
             }
 
-            StopService();
-            StartService();
+            // The manager's channels stay open to the running hosts; Init below applies the change.
+            if (!this.isRunning)
+            {
+                StopService();
+                StartService();
+            }
 
             try
             {

@@ -65,13 +65,13 @@ namespace LANVERIX.Server.Service
         public void StartServer()
         {
             service.StartServer();
-            this.IsRunning = true;
+            this.IsRunning = service.IsRunning();
         }
 
         public void StopServer()
         {
             service.StopServer();
-            this.IsRunning = false;
+            this.IsRunning = service.IsRunning();
         }
 
         public bool IsConfigured 
