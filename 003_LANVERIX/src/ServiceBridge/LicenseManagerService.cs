@@ -2,6 +2,7 @@ using LANVERIX.Models;
 using LANVERIX.Server;
 using LANVERIX.Server.Service.LicenseManager;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
@@ -20,7 +21,9 @@ namespace LANVERIX.ServiceBridge
         public ObservableCollection<Session> Sessions { get { return ServiceContext.Current.Manager.Sessions; } }
         
         public event PropertyChangedEventHandler PropertyChanged;
-        
+
+        // Every client that has called in, so that a change reaches all of them, whoever made it.
+        private readonly List<ILicenseManagerCallback> callbacks = new List<ILicenseManagerCallback>();
 
         public LicenseManagerService()
         {
@@ -29,10 +32,10 @@ namespace LANVERIX.ServiceBridge
                 switch (args.Action)
                 {
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.GroupAdded((Group)args.NewItems[0]), GetCallback());
+                        Broadcast(cb => cb.GroupAdded((Group)args.NewItems[0]));
                         break;
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.GroupDeleted((Group)args.OldItems[0]), GetCallback());
+                        Broadcast(cb => cb.GroupDeleted((Group)args.OldItems[0]));
                         break;
                 }
             };
@@ -42,10 +45,10 @@ namespace LANVERIX.ServiceBridge
                 switch (args.Action)
                 {
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.CheckOutAdded((CheckOut)args.NewItems[0]), GetCallback());
+                        Broadcast(cb => cb.CheckOutAdded((CheckOut)args.NewItems[0]));
                         break;
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.CheckOutReturned((CheckOut)args.OldItems[0]), GetCallback());
+                        Broadcast(cb => cb.CheckOutReturned((CheckOut)args.OldItems[0]));
                         break;
                 }
             };
@@ -55,10 +58,10 @@ namespace LANVERIX.ServiceBridge
                 switch (args.Action)
                 {
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductAddedOrUpdated((Product)args.NewItems[0]), GetCallback());
+                        Broadcast(cb => cb.ProductAddedOrUpdated((Product)args.NewItems[0]));
                         break;
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductDeleted((Product)args.OldItems[0]), GetCallback());
+                        Broadcast(cb => cb.ProductDeleted((Product)args.OldItems[0]));
                         break;
                 }
             };
@@ -68,10 +71,10 @@ namespace LANVERIX.ServiceBridge
                 switch (args.Action)
                 {
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.SessionAdded((Session)args.NewItems[0]), GetCallback());
+                        Broadcast(cb => cb.SessionAdded((Session)args.NewItems[0]));
                         break;
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.SessionDeleted((Session)args.OldItems[0]), GetCallback());
+                        Broadcast(cb => cb.SessionDeleted((Session)args.OldItems[0]));
                         break;
                 }
             };
@@ -81,10 +84,10 @@ namespace LANVERIX.ServiceBridge
                 switch (args.Action)
                 {
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductKeyAdded((ProductKey)args.NewItems[0]), GetCallback());
+                        Broadcast(cb => cb.ProductKeyAdded((ProductKey)args.NewItems[0]));
                         break;
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
-                        ThreadPool.QueueUserWorkItem(cb => (cb as ILicenseManagerCallback)?.ProductKeyDeleted((ProductKey)args.OldItems[0]), GetCallback());
+                        Broadcast(cb => cb.ProductKeyDeleted((ProductKey)args.OldItems[0]));
                         break;
                 }
             };
@@ -96,6 +99,13 @@ namespace LANVERIX.ServiceBridge
             try
             {
                 callback = System.ServiceModel.OperationContext.Current?.GetCallbackChannel<ILicenseManagerCallback>();
+                lock (callbacks)
+                {
+                    if (callback != null && !callbacks.Contains(callback))
+                    {
+                        callbacks.Add(callback);
+                    }
+                }
             }
             catch(Exception ex)
             {
@@ -104,6 +114,38 @@ namespace LANVERIX.ServiceBridge
             }
 
             return callback;
+        }
+
+        /// <summary>
+        /// Queues the notice for every client that has called in, the caller of the current
+        /// operation included; a client whose channel fails is dropped.
+        /// </summary>
+        private void Broadcast(Action<ILicenseManagerCallback> notify)
+        {
+            GetCallback();
+            ILicenseManagerCallback[] targets;
+            lock (callbacks)
+            {
+                targets = callbacks.ToArray();
+            }
+            foreach (var target in targets)
+            {
+                ThreadPool.QueueUserWorkItem(state =>
+                {
+                    try
+                    {
+                        notify(target);
+                    }
+                    catch (Exception ex)
+                    {
+                        LoggingContext.Current.Error("Error calling LicenseManagerCallback: " + ex.Message);
+                        lock (callbacks)
+                        {
+                            callbacks.Remove(target);
+                        }
+                    }
+                });
+            }
         }
 
         public void AddGroup(Group group)
@@ -179,25 +221,34 @@ namespace LANVERIX.ServiceBridge
             new Thread(() =>
             {
                 Thread.Sleep(100); //tiny sleep to make sure cb was accessible by the client.
-                foreach (Product p in ServiceContext.Current.Manager.Products)
+                // Copies are sent, so changes made meanwhile don't break the loops; a client gone
+                // meanwhile is only logged.
+                try
                 {
-                    cb.ProductAddedOrUpdated(p);
+                    foreach (Product p in ServiceContext.Current.Manager.Products.ToArray())
+                    {
+                        cb.ProductAddedOrUpdated(p);
+                    }
+                    foreach (Group g in ServiceContext.Current.Manager.Groups.ToArray())
+                    {
+                        cb.GroupAdded(g);
+                    }
+                    foreach (ProductKey p in ServiceContext.Current.Manager.ProductKeys.ToArray())
+                    {
+                        cb.ProductKeyAdded(p);
+                    }
+                    foreach (Session s in ServiceContext.Current.Manager.Sessions.ToArray())
+                    {
+                        cb.SessionAdded(s);
+                    }
+                    foreach (CheckOut c in ServiceContext.Current.Manager.CheckOuts.ToArray())
+                    {
+                        cb.CheckOutAdded(c);
+                    }
                 }
-                foreach (Group g in ServiceContext.Current.Manager.Groups)
+                catch (Exception ex)
                 {
-                    cb.GroupAdded(g);
-                }
-                foreach (ProductKey p in ServiceContext.Current.Manager.ProductKeys)
-                {
-                    cb.ProductKeyAdded(p);
-                }
-                foreach (Session s in ServiceContext.Current.Manager.Sessions)
-                {
-                    cb.SessionAdded(s);
-                }
-                foreach (CheckOut c in ServiceContext.Current.Manager.CheckOuts)
-                {
-                    cb.CheckOutAdded(c);
+                    LoggingContext.Current.Error("Error populating LicenseManagerCallback: " + ex.Message);
                 }
             }).Start();
         }
