@@ -18,7 +18,7 @@ namespace LANVERIX.Server.Config
             {
                 try
                 {
-                    LoggingContext.Current.Error("Loading config: " + DefaultFileName);
+                    LoggingContext.Current.Info("Loading config: " + DefaultFileName);
                     // A file holding just "null" makes this return null instead of the defaults.
                     return this.Load(DefaultFileName);
                 }
@@ -58,28 +58,30 @@ namespace LANVERIX.Server.Config
         }
 
         private static ServerConfig current = null;
+        private static readonly object currentLock = new object();
 
         /// <summary>
-        /// The null check is not locked, so two threads reading first at the same time may each
-        /// load a copy.
+        /// Locked, so two threads reading first at the same time share one loaded copy.
         /// </summary>
         public static void InitCurrent()
         {
-            if (current == null)
+            lock (currentLock)
             {
-                var conf = new ServerConfigFile();
-                current = conf.Load();
+                if (current == null)
+                {
+                    var conf = new ServerConfigFile();
+                    current = conf.Load();
+                }
             }
         }
 
         /// <summary>
-        /// Writes the cached instance; if Current was never read, current is null and "null" is
-        /// written.
+        /// Writes the cached instance, loading it first if Current was never read.
         /// </summary>
         public static void SaveCurrent()
         {
             var conf = new ServerConfigFile();
-            conf.Save(current);
+            conf.Save(Current);
         }
 
         public ServerConfig Load(string filename)
