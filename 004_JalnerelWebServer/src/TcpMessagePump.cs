@@ -108,9 +108,10 @@ namespace Jalnerel.Web.Server
                 {
                     IsListening = true;
                     this.listener.Start();
+                    // Set under the lock, so a Stop that sees IsListening cancels this token.
+                    this.cts = new CancellationTokenSource();
                 }
             }
-            this.cts = new CancellationTokenSource();
             // The token goes in as the task's state object, not as a cancellation token, which is
             // why MessagePump unboxes it from data. LongRunning gives the blocking accept loop a
             // dedicated thread instead of a pool thread.
@@ -215,6 +216,7 @@ namespace Jalnerel.Web.Server
                 {
                     this.cts.Cancel();
                     this.listener.Stop();
+                    IsListening = false;
                 }
             }
         }

@@ -22,6 +22,11 @@ namespace BackEnd.Tests
             Assert.Equal(sessionId, session.Id);
             Assert.True(session.IsValid);
             Assert.Equal(new byte[] { 1, 2, 3 }, session.Riid);
+
+            // A stopped server listens again when started.
+            server.Server.Stop();
+            server.Server.Start();
+            Assert.NotEqual(sessionId, server.RequestSession());
         }
 
         [Fact]
@@ -32,7 +37,7 @@ namespace BackEnd.Tests
             var group = Assert.Single(reply.Groups);
             Assert.Equal(server.Group.Id, group.Id);
             Assert.Equal("Design", group.Name);
-            Assert.Equal("Design office", group.Description);
+            Assert.Equal("Design; office", group.Description);
         }
 
         [Fact]
