@@ -25,7 +25,7 @@ namespace BackEnd.Tests
         public TcpLicenseServer Server { get; }
         public int Port { get; }
         public Product Product { get; } = new Product { Id = Guid.NewGuid(), Name = "Drafting", PassCode = new byte[] { 7, 8, 9 } };
-        public Group Group { get; } = new Group { Name = "Design", Description = "Design office" };
+        public Group Group { get; } = new Group { Name = "Design", Description = "Design; office" };
         public ProductKey Key { get; }
 
         public TestLicenseServer()

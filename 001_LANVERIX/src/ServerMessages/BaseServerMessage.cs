@@ -17,8 +17,8 @@ namespace LANVERIX.ServerMessages
 
 		static BaseServerMessage()
 		{
-			// Only ';' is escaped, since it separates key=value pairs.
-			Escaper = new Escaper (new EscapeChar[] { new EscapeChar (';') }, true);
+			// ';' separates key=value pairs, so it is written as \s, which holds no ';'.
+			Escaper = new Escaper (new EscapeChar[] { new EscapeChar (';', 's') }, true);
 		}
 
 		/// <summary>

@@ -31,12 +31,11 @@ namespace LANVERIX.ServerMessages
 		public override string FormatReply (object cbResult)
 		{
 			if (cbResult is string) {
-				// The error text is sent without escaping, so a ';' in it would split the value
-				// when the reply is read.
+				// The error text is escaped, so a ';' in it stays inside the value.
 				string error = (string)cbResult;
 				return ServerMessageFromClient.Create ("close_session_reply",
 					new ServerMessageValue ("is_success", "false"),
-					new ServerMessageValue ("error", error)
+					new ServerMessageValue ("error", ServerMessageFromClient.Escaper.Escape(error))
 				);
 			} else if (cbResult is bool) {
 				bool b = (bool)cbResult;
@@ -97,7 +96,7 @@ namespace LANVERIX.ServerMessages
 				this.SessionId = Guid.Parse (values ["sessionid"]);
 			} else {
 				Required (values, "error");
-				this.Error = values ["error"];
+				this.Error = BaseServerMessage.Escaper.Unescape(values ["error"]);
 			}
 		}
 	}
