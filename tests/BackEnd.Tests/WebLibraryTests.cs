@@ -60,6 +60,10 @@ namespace BackEnd.Tests
             var both = new DomainRoute("api", new[] { "api.example.com" }, "Api", "{action}") { Requirement = MatchRequirement.Both };
             Assert.NotNull(both.GetRouteData(new Context("api.example.com", "/x")));
             Assert.Null(both.GetRouteData(new Context("api.other.com", "/x")));
+
+            // A captured controller is prefixed with the route's Controller.
+            var customer = new DomainRoute("developer", null, "Customer", "{controller}/{action}");
+            Assert.Equal("Customerams", customer.GetRouteData(new Context("developer.blah.com", "/ams/changePassword")).Values["controller"]);
         }
 
         [Fact]

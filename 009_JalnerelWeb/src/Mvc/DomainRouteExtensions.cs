@@ -539,8 +539,8 @@ namespace Jalnerel.Web.Mvc
                     return null;
                 }
 
-                // If controller value is empty, then overwrite it with the given value
-                if (!dataRouteData.Values.ContainsKey("controller"))
+                // Sets the controller value to the given one, or prefixes the captured value with it
+                if (Controller != null)
                 {
                     UpdateControllerValue(dataRouteData.Values);
                 }

@@ -37,9 +37,8 @@ namespace Jalnerel.Web.Services
         public bool Validate(string captchaResponse)
         {
             var req = (HttpWebRequest)WebRequest.Create(ValidationUrl);
-            // The values are not URL-encoded, so a '&' or '+' in either one changes the posted
-            // form.
-            byte[] postBytes = Encoding.UTF8.GetBytes(string.Format("secret={0}&response={1}", privateKey, captchaResponse));
+            // Both values are URL-encoded, so a '&' or '+' in either one stays inside its field.
+            byte[] postBytes = Encoding.UTF8.GetBytes(string.Format("secret={0}&response={1}", Uri.EscapeDataString(privateKey), Uri.EscapeDataString(captchaResponse)));
             req.Method = "POST";
             // The length is set from the encoded bytes before the request stream is opened,
             // because the request stream needs it up front.
