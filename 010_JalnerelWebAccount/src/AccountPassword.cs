@@ -119,6 +119,12 @@ namespace Jalnerel.Web.Account
                 throw new System.ArgumentException("Saved password contains empty salt or hash password value.");
             }
 
+            // A secure hash is only made from a password of at least 8 characters.
+            if (password.Length < 8)
+            {
+                return false;
+            }
+
             byte[] bSalt = HexStringToBytes(sSalt);
             string pwdTest = HashPassword(bSalt, password);
 

@@ -60,8 +60,13 @@ namespace Jalnerel.General.Encryption
                 using (var decryptionStream = Encryptor.CreateDecryptionStream(stream, key, iv))
                 {
                     // The output buffer matches the ciphertext length, which is never smaller than
-                    // the plaintext under this cipher setup.
-                    decryptionStream.Read(bytesOut, 0, bytes.Length);
+                    // the plaintext under this cipher setup. Read may return fewer bytes than asked,
+                    // so it is called until the stream ends.
+                    int read = 0, n;
+                    while (read < bytesOut.Length && (n = decryptionStream.Read(bytesOut, read, bytesOut.Length - read)) > 0)
+                    {
+                        read += n;
+                    }
                 }
 
                 // With zero padding the decrypted data ends in padding zeros, and only count tells

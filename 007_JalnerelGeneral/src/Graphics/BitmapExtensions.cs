@@ -14,13 +14,15 @@ namespace Jalnerel.General.Graphics
         {
             ImageCodecInfo myImageCodecInfo = GetEncoder(ImageFormat.Jpeg);
             System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
-            var myEncoderParameters = new EncoderParameters(1);
-
-            // The long overload matters here, because the Quality parameter is read as a 64-bit
-            // value.
-            var myEncoderParameter = new EncoderParameter(myEncoder, quality);
-            myEncoderParameters.Param[0] = myEncoderParameter;
-            bitmap.Save(filename, myImageCodecInfo, myEncoderParameters);
+            // Disposing the parameters frees the native memory of each parameter they hold.
+            using (var myEncoderParameters = new EncoderParameters(1))
+            {
+                // The long overload matters here, because the Quality parameter is read as a 64-bit
+                // value.
+                var myEncoderParameter = new EncoderParameter(myEncoder, quality);
+                myEncoderParameters.Param[0] = myEncoderParameter;
+                bitmap.Save(filename, myImageCodecInfo, myEncoderParameters);
+            }
         }
 
         /// <summary>

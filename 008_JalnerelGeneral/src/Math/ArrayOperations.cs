@@ -10,7 +10,7 @@ namespace Jalnerel.General.Math {
 				case CalcFunction.Max:
 					return Max(vals);
 				case CalcFunction.Median:
-					return Median(vals);
+					return Median(vals.OrderBy(v => v).ToArray());
 				case CalcFunction.Min:
 					return Min(vals);
 				case CalcFunction.Sum:
