@@ -27,8 +27,8 @@ namespace LANVERIX.Mgr
 		}
 
 		/// <summary>
-		/// If setup throws, the error is shown and the window closed before the converters, the
-		/// timer and DataContext are set.
+		/// If setup throws, the error is shown and the window closed as soon as it is shown, before
+		/// the converters, the timer and DataContext are set.
 		/// </summary>
 		private void SetupAndRun()
 		{
@@ -40,7 +40,8 @@ namespace LANVERIX.Mgr
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
-				Close();
+				// Closed once the application has shown it; a window closed in its constructor can't be shown.
+				Dispatcher.BeginInvoke(new Action(Close));
 				return;
 			}
 

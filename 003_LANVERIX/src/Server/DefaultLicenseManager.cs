@@ -302,9 +302,7 @@ namespace LANVERIX.Server
         {
             db.DeleteCheckOut(checkOut);
             CheckOuts.Remove(checkOut);
-            // Returns are logged under the same action as checkouts, so the log entry alone does
-            // not tell the two apart.
-            AddLog(LogAction.CheckOut, $"Id={checkOut.Id}, GroupId={checkOut.GroupId}, ProductId={checkOut.ProductId}, " +
+            AddLog(LogAction.CheckOutReturned, $"Id={checkOut.Id}, GroupId={checkOut.GroupId}, ProductId={checkOut.ProductId}, " +
                 $"SessionId={checkOut.SessionId}, ValidTo={checkOut.ValidTo}"
                 );
         }

@@ -26,7 +26,7 @@ namespace LANVERIX.Server {
                 Directory.CreateDirectory(path);
                 try {
                     var sec =  Directory.GetAccessControl(path);
-                    var accessrule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
+                    var accessrule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.ReadAndExecute, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
                     sec.AddAccessRule(accessrule);
                     Directory.SetAccessControl(path, sec);
                 } catch (PlatformNotSupportedException) {

@@ -9,7 +9,7 @@ namespace LANVERIX.Server.Service
 
         public ICSLMRootService GetService()
         {
-            ChannelFactory<ICSLMRootService> fac;
+            ChannelFactory<ICSLMRootService> fac = null;
             int tries;
             for (tries = 0; tries < 5; tries++)
             {
@@ -35,6 +35,7 @@ namespace LANVERIX.Server.Service
                 catch (Exception x)
                 {
                     LoggingContext.Current.Error("Failed to get LANVERIXRootService channel: " + x.Message);
+                    fac?.Abort();
                     this.factory = null;
                 }
                 System.Threading.Thread.Sleep(500);

@@ -44,6 +44,8 @@ namespace LANVERIX.Server.Service
                 catch (Exception x)
                 {
                     LoggingContext.Current.Error("Init Error: " + x.Message + ", try count: " + (i + 1).ToString());
+                    lanverixServiceBridgeFactory?.Abort();
+                    licenseManagerFactory?.Abort();
                     System.Threading.Thread.Sleep(700);
                 }
                 if (initialized)
