@@ -20,7 +20,7 @@ namespace LANVERIX
 			try {
 				this.writer = new StreamWriter (filename);
 				this.Info ("Log file: " + filename);
-				this.Info ("Started: " + System.DateTime.Now.ToString());
+				this.Info ("Started: " + DateTime.Now.ToString());
 			} catch (Exception e) {
 				Trace.WriteLine(string.Format("Failed to create log file ({0}): {1}", filename, e.Message));
 			}

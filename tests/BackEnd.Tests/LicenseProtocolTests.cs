@@ -75,9 +75,9 @@ namespace BackEnd.Tests
             var checkOutId = server.RequestLicense(sessionId, server.Group.Id, server.Product.Id).CheckOutId;
 
             var first = server.Reply<RenewCheckOutServerMessageReply>($"checkout_renew:msg_version=1;sessionid={sessionId};checkoutid={checkOutId};isfirst=true;");
-            Assert.True(first.IsSucess);
+            Assert.True(first.IsSuccess);
             var second = server.Reply<RenewCheckOutServerMessageReply>($"checkout_renew:msg_version=1;sessionid={sessionId};checkoutid={checkOutId};isfirst=false;prev_renewalid={first.RenewalId};");
-            Assert.True(second.IsSucess);
+            Assert.True(second.IsSuccess);
             Assert.NotEqual(first.RenewalId, second.RenewalId);
             Assert.Equal(new[] { first.RenewalId, second.RenewalId }, server.Manager.CheckOuts.Single().Renews.Select(r => r.Id));
             // The renewals are stored with their ids.

@@ -1,5 +1,3 @@
-using LANVERIX.Models;
-
 namespace LANVERIX.Models
 {
 	/// <summary>

@@ -52,7 +52,7 @@ namespace LANVERIX.ServerMessages
 						new ServerMessageValue ("sessionid", Guid.Empty.ToString())
 					);
 				}
-			} else if (cbResult is Models.Session)
+			} else if (cbResult is Session)
 			{
 				Session session = (Session)cbResult;
 				return ServerMessageFromClient.Create ("close_session_reply",

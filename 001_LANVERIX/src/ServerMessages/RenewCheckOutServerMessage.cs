@@ -76,7 +76,7 @@ namespace LANVERIX.ServerMessages
 	{
 		public const string ReplyString = "checkout_renew_reply";
 
-		public bool IsSucess { get; set; }
+		public bool IsSuccess { get; set; }
 		public string Error { get; set;}
 		public Guid RenewalId { get; set; }
 
@@ -84,9 +84,9 @@ namespace LANVERIX.ServerMessages
 		{
 			base.Parse (values);
 			Required (values, "is_success");
-			IsSucess = bool.Parse (values ["is_success"]);
+			IsSuccess = bool.Parse (values ["is_success"]);
 
-			if (IsSucess) {
+			if (IsSuccess) {
 				Required (values, "renewal_id");
 				this.RenewalId = Guid.Parse (values ["renewal_id"]);
 			} else {

@@ -84,8 +84,7 @@ namespace LANVERIX.ServerMessages
 			base.Parse (values);
 
 			Required (values, "is_success");
-			string isSuccessStr = values ["is_success"];
-			IsSuccess = bool.Parse(isSuccessStr);
+			IsSuccess = bool.Parse (values ["is_success"]);
 			if (IsSuccess) {
 				// On success every field is required, so a reply missing one fails to parse rather
 				// than leaving defaults.

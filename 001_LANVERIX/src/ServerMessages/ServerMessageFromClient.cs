@@ -64,10 +64,9 @@ namespace LANVERIX.ServerMessages
 		{
 			// cbResult must be a Session; any other type throws an invalid cast.
 			Session session = (Session)cbResult;
-			var str = ServerMessageFromClient.Create ("request_session_reply",
+			return ServerMessageFromClient.Create ("request_session_reply",
 				new ServerMessageValue ("sessionid", session.Id)
 			);
-			return str;
 		}
 
 		public override void Parse(SemicolonKeyValueReader values)
