@@ -87,8 +87,6 @@ namespace LANVERIX.Mgr {
     /// starts checked when the key already belongs to that group.
     /// </summary>
     public class AssignGroupsWindowViewModel {
-        IEnumerable<Group> allGroups;
-
         public ProductKey ProductKey { get; private set;  }
         public ILicenseManager LicenseManager { get; private set;  }
         public ObservableCollection<AssignGroupItem> Groups { get; private set;  } = new ObservableCollection<AssignGroupItem>();
@@ -98,9 +96,7 @@ namespace LANVERIX.Mgr {
             this.LicenseManager = licManager;
             // Groups are read once here. Groups added elsewhere after the dialog opens do not
             // appear.
-            allGroups = licManager.Groups;
-            //  fill all groups      
-            foreach(var group in allGroups) {
+            foreach(var group in licManager.Groups) {
                 // Membership is matched by group Id, not by object reference.
                 Groups.Add(new AssignGroupItem(group, productKey.GroupMembership.Contains(group.Id)));
             }

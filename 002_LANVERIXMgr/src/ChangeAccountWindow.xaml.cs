@@ -54,8 +54,7 @@ namespace LANVERIX.Mgr {
 
             try {
                 viewModel.IsLoading = true;
-                var account = action.GetAccount(viewModel.UserName, viewModel.Password);
-                viewModel.Account = account;
+                viewModel.Account = action.GetAccount(viewModel.UserName, viewModel.Password);
                 this.DialogResult = true;
             } catch(Exception ex) {
                 MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);

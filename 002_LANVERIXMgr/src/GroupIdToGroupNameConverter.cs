@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Data;
 using LANVERIX.Models;
 
@@ -17,7 +18,7 @@ namespace LANVERIX.Mgr {
             if(Groups == null) { throw new InvalidOperationException("Groups property not set"); }
 
             var groupId = (Guid)value;
-            var group = System.Linq.Enumerable.FirstOrDefault(Groups, x => x.Id == groupId);
+            var group = Groups.FirstOrDefault(x => x.Id == groupId);
             if(group == null) {
                 return "Unknown group";
             }

@@ -4,7 +4,6 @@ using LANVERIX.Server.Config;
 using LANVERIX.Server.LicenseManager;
 using LANVERIX.Server.Service;
 using LANVERIX.Server.Service.LicenseManager;
-using LANVERIX.Server.Servers;
 using System;
 using System.ComponentModel;
 
@@ -12,7 +11,6 @@ namespace LANVERIX.Mgr {
     public class MainWindowViewModel : INotifyPropertyChanged {
 
         private ProductKey selectedProductKey;
-        private TcpLicenseServer licenseServer;
         private Group selectedGroup;
         private bool isServerRunning;
         private Session selectedSession;
@@ -104,7 +102,7 @@ namespace LANVERIX.Mgr {
                 if(value != isServerRunning) {
                     isServerRunning = value;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsServerRunning)));
-                    if(isServerRunning == true) {
+                    if(isServerRunning) {
                         this.ServerMessage = "Server is running";
                     } else {
                         this.ServerMessage = "Server is not running";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Data;
 using LANVERIX.Models;
 
@@ -18,7 +19,7 @@ namespace LANVERIX.Mgr {
             if(Products == null) { throw new InvalidOperationException("Products property not set"); }
 
             var productId = (Guid)value;
-            var product = System.Linq.Enumerable.FirstOrDefault(Products, x => x.Id == productId);
+            var product = Products.FirstOrDefault(x => x.Id == productId);
             if(product == null) {
                 return "Unknown product";
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Data;
 using LANVERIX.Models;
 
@@ -17,7 +18,7 @@ namespace LANVERIX.Mgr {
             if(ProductKeys == null) { throw new InvalidOperationException("ProductKeys property not set"); }
 
             var productKeyId = (Guid)value;
-            var productKey = System.Linq.Enumerable.FirstOrDefault(ProductKeys, x => x.Id == productKeyId);
+            var productKey = ProductKeys.FirstOrDefault(x => x.Id == productKeyId);
             if(productKey == null) {
                 return "Unknown product key";
             }
