@@ -1,8 +1,5 @@
-using LANVERIX.Server.Config;
-using LiteDB;
 using System;
 using System.IO;
-using System.Security;
 using System.Security.AccessControl;
 using System.Security.Principal;
 
@@ -25,7 +22,7 @@ namespace LANVERIX.Server {
             if (!Directory.Exists(path)) {
                 Directory.CreateDirectory(path);
                 try {
-                    var sec =  Directory.GetAccessControl(path);
+                    var sec = Directory.GetAccessControl(path);
                     var accessrule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.ReadAndExecute, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
                     sec.AddAccessRule(accessrule);
                     Directory.SetAccessControl(path, sec);

@@ -18,7 +18,7 @@ namespace LANVERIX.ServiceBridge
         public void Open()
         {
             Host = new ServiceHost(typeof(LANVERIXServiceBridge), new Uri("net.pipe://localhost/garriro/lanverix"));
-            Host.AddServiceEndpoint(typeof(ICSLMServiceBridge), new NetNamedPipeBinding(), "cslmbridge");
+            Host.AddServiceEndpoint(typeof(ICSLMServiceBridge), new NetNamedPipeBinding(), ServicePaths.LANVERIXServiceBridgeName);
             Host.Open();
         }
 
@@ -39,7 +39,7 @@ namespace LANVERIX.ServiceBridge
         public void Open()
         {
             Host = new ServiceHost(typeof(LicenseManagerService), new Uri("net.pipe://localhost/garriro/lanverix"));
-            Host.AddServiceEndpoint(typeof(ILicenseManager), new NetNamedPipeBinding(), "licensemanager");
+            Host.AddServiceEndpoint(typeof(ILicenseManager), new NetNamedPipeBinding(), ServicePaths.LicenseManagerName);
             Host.Open();
         }
 

@@ -4,6 +4,7 @@ using LANVERIX.Server.Service.LicenseManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading;
@@ -11,7 +12,7 @@ using System.Threading;
 namespace LANVERIX.ServiceBridge
 {
     [System.ServiceModel.ServiceBehavior(ConcurrencyMode = System.ServiceModel.ConcurrencyMode.Reentrant, InstanceContextMode = System.ServiceModel.InstanceContextMode.Single)]
-    public class LicenseManagerService : ILicenseManager, System.ComponentModel.INotifyPropertyChanged
+    public class LicenseManagerService : ILicenseManager, INotifyPropertyChanged
     {
         //License Manager Database
         public ObservableCollection<CheckOut> CheckOuts { get { return ServiceContext.Current.Manager.CheckOuts; } }
@@ -31,10 +32,10 @@ namespace LANVERIX.ServiceBridge
             {
                 switch (args.Action)
                 {
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                    case NotifyCollectionChangedAction.Add:
                         Broadcast(cb => cb.GroupAdded((Group)args.NewItems[0]));
                         break;
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                    case NotifyCollectionChangedAction.Remove:
                         Broadcast(cb => cb.GroupDeleted((Group)args.OldItems[0]));
                         break;
                 }
@@ -44,10 +45,10 @@ namespace LANVERIX.ServiceBridge
             {
                 switch (args.Action)
                 {
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                    case NotifyCollectionChangedAction.Add:
                         Broadcast(cb => cb.CheckOutAdded((CheckOut)args.NewItems[0]));
                         break;
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                    case NotifyCollectionChangedAction.Remove:
                         Broadcast(cb => cb.CheckOutReturned((CheckOut)args.OldItems[0]));
                         break;
                 }
@@ -57,10 +58,10 @@ namespace LANVERIX.ServiceBridge
             {
                 switch (args.Action)
                 {
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                    case NotifyCollectionChangedAction.Add:
                         Broadcast(cb => cb.ProductAddedOrUpdated((Product)args.NewItems[0]));
                         break;
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                    case NotifyCollectionChangedAction.Remove:
                         Broadcast(cb => cb.ProductDeleted((Product)args.OldItems[0]));
                         break;
                 }
@@ -70,10 +71,10 @@ namespace LANVERIX.ServiceBridge
             {
                 switch (args.Action)
                 {
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                    case NotifyCollectionChangedAction.Add:
                         Broadcast(cb => cb.SessionAdded((Session)args.NewItems[0]));
                         break;
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                    case NotifyCollectionChangedAction.Remove:
                         Broadcast(cb => cb.SessionDeleted((Session)args.OldItems[0]));
                         break;
                 }
@@ -83,10 +84,10 @@ namespace LANVERIX.ServiceBridge
             {
                 switch (args.Action)
                 {
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
+                    case NotifyCollectionChangedAction.Add:
                         Broadcast(cb => cb.ProductKeyAdded((ProductKey)args.NewItems[0]));
                         break;
-                    case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
+                    case NotifyCollectionChangedAction.Remove:
                         Broadcast(cb => cb.ProductKeyDeleted((ProductKey)args.OldItems[0]));
                         break;
                 }

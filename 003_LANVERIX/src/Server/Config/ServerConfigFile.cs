@@ -41,7 +41,7 @@ namespace LANVERIX.Server.Config
         static ServerConfigFile()
         {
             // Runs once per process, so later changes to the base settings path are not seen.
-            DefaultFileName = System.IO.Path.Combine(LANVERIXServerPaths.BaseSettings, "settings.json");
+            DefaultFileName = Path.Combine(LANVERIXServerPaths.BaseSettings, "settings.json");
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace LANVERIX.Server.Config
         {
             get
             {
-                return System.IO.File.Exists(DefaultFileName);
+                return File.Exists(DefaultFileName);
             }
         }
     }

@@ -141,7 +141,7 @@ namespace LANVERIX.Server.DbAbstractions
 
         public IEnumerable<ProductKey> GetProductKeys()
         {
-            return this.db.GetCollection<ProductKey>(CollectionNames.ProductKey).FindAll(); ;
+            return this.db.GetCollection<ProductKey>(CollectionNames.ProductKey).FindAll();
         }
 
         public void UpdateProductKey(ProductKey pk)

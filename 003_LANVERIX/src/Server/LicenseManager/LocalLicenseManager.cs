@@ -240,7 +240,6 @@ namespace LANVERIX.Server.LicenseManager
                 return;
             }
             AddProduct(product);
-            return;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using Jalnerel.Web.Server;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.ServiceModel;
 using LANVERIX.Models;
 using LANVERIX.Server.Service.LicenseManager;
 
@@ -73,8 +72,7 @@ namespace LANVERIX.Server.Servers
                 return "FormerCheckOutRenewalNotFound";
             }
 
-            var renew = licenseManager.Renew(checkOut);
-            return renew;
+            return licenseManager.Renew(checkOut);
         }
 
         private object ReturnCheckOutResponder(ServerMessageFromClient message)
@@ -127,22 +125,20 @@ namespace LANVERIX.Server.Servers
                 return ex.Message;
             }
 
-            var tag = new CheckOutTag(checkOut, product);
-            return tag;
+            return new CheckOutTag(checkOut, product);
         }
 
         private object GetGroupsResponder(ServerMessageFromClient message)
         {
             var msg = (GetGroupsServerMessage)message;
             this.ValidateSession(msg.SessionId);
-            var groups = this.licenseManager.Groups.ToArray();
-            return groups;
+            return this.licenseManager.Groups.ToArray();
         }
 
         private object RequestSessionResponder(ServerMessageFromClient message)
         {
             var msg = (RequestSessionServerMessage)message;
-            var session = LANVERIX.Models.Session.Create(message.Addr, msg.Riid, true);
+            var session = Session.Create(message.Addr, msg.Riid, true);
             this.licenseManager.AddSession(session);
             return session;
         }

@@ -12,8 +12,8 @@ namespace LANVERIX.Server.Service
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Single, InstanceContextMode = InstanceContextMode.Single)]
     public class LANVERIXRootService : ICSLMRootService
     {
-        LANVERIX.ServiceBridge.LANVERIXServiceBridgeHost lanverixHost;
-        LANVERIX.ServiceBridge.LicenseManagerServiceHost lmHost;
+        LANVERIXServiceBridgeHost lanverixHost;
+        LicenseManagerServiceHost lmHost;
 
         bool isRunning;
 
@@ -73,14 +73,14 @@ namespace LANVERIX.Server.Service
 
         private void ResetService()
         {
-            bool isRunning = false;
-            if (LANVERIX.ServiceBridge.ServiceContext.Current != null)
+            bool wasServerRunning = false;
+            if (ServiceContext.Current != null)
             {
-                isRunning = LANVERIX.ServiceBridge.ServiceContext.Current.IsRunning;
+                wasServerRunning = ServiceContext.Current.IsRunning;
             }
-            if (isRunning)
+            if (wasServerRunning)
             {
-                LANVERIX.ServiceBridge.ServiceContext.Current.StopServer();
+                ServiceContext.Current.StopServer();
             }
 
             // The manager's channels stay open to the running hosts; Init below applies the change.
@@ -92,9 +92,9 @@ namespace LANVERIX.Server.Service
 
             try
             {
-                var serviceContext = LANVERIX.ServiceBridge.ServiceContext.Current;
+                var serviceContext = ServiceContext.Current;
                 serviceContext?.Init(ServerConfigFile.Current);
-                if (isRunning)
+                if (wasServerRunning)
                 {
                     serviceContext?.StartServer();
                 }
@@ -120,8 +120,8 @@ namespace LANVERIX.Server.Service
                 ServiceContext.Current = new LocalLANVERIXService();
                 ServiceContext.Current.Init(ServerConfigFile.Current);
 
-                lanverixHost = new LANVERIX.ServiceBridge.LANVERIXServiceBridgeHost();
-                lmHost = new LANVERIX.ServiceBridge.LicenseManagerServiceHost();
+                lanverixHost = new LANVERIXServiceBridgeHost();
+                lmHost = new LicenseManagerServiceHost();
                 lanverixHost.Open();
                 lmHost.Open();
                 isRunning = true;

@@ -16,7 +16,7 @@ namespace LANVERIX.Server.Service
                 this.Service = new LANVERIXRootService();
             }
             host = new ServiceHost(this.Service, new Uri("net.pipe://localhost/garriro/lanverix"));
-            host.AddServiceEndpoint(typeof(ICSLMRootService), new NetNamedPipeBinding(), "root");
+            host.AddServiceEndpoint(typeof(ICSLMRootService), new NetNamedPipeBinding(), ServicePaths.RootServiceName);
             host.Open();
         }
     }

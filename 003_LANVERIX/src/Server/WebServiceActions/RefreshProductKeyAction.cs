@@ -13,7 +13,7 @@ namespace LANVERIX.Server.WebServiceActions {
             set;
         }
 
-        public System.DateTime ValidTo {
+        public DateTime ValidTo {
             get;
             set;
         }
