@@ -90,8 +90,7 @@ namespace Jalnerel.Web.Server
 
         private void CreateListener(IPAddress ipAddress, int port)
         {
-            TcpListener listener = new TcpListener(ipAddress, port);
-            this.listener = listener;
+            this.listener = new TcpListener(ipAddress, port);
         }
 
         public Task Listen()
@@ -122,9 +121,9 @@ namespace Jalnerel.Web.Server
         {
             // Cancellation is only checked between accepts. A blocked AcceptTcpClient is ended by
             // listener.Stop(), which throws into the catch below.
-            CancellationToken cancelationToken = (CancellationToken)data;
+            CancellationToken cancellationToken = (CancellationToken)data;
             int failureCount = 0;
-            while (!cancelationToken.IsCancellationRequested)
+            while (!cancellationToken.IsCancellationRequested)
             {
                 try
                 {
@@ -180,8 +179,7 @@ namespace Jalnerel.Web.Server
                                 // so the Reply it sets is visible on the next line.
                                 syncCtx.Send(o =>
                                 {
-                                    var msgData = o as MessagePumpMessage;
-                                    this.handler?.Invoke(msgData);
+                                    this.handler?.Invoke(o as MessagePumpMessage);
                                 }, m);
                             }
                             else
