@@ -65,8 +65,7 @@ namespace Jalnerel.General.Encryption
         {
             // Because padding is Zeros, decrypted data carries trailing zeros up to the block
             // boundary, and callers must know the real length.
-            var rm = new RijndaelManaged { BlockSize = 128, FeedbackSize = 128, KeySize = 128, Mode = CipherMode.CBC, Padding = PaddingMode.Zeros };
-            return rm;
+            return new RijndaelManaged { BlockSize = 128, FeedbackSize = 128, KeySize = 128, Mode = CipherMode.CBC, Padding = PaddingMode.Zeros };
         }
 
         public static SymmetricAlgorithm CreateAlgorithm(byte[] key, byte[] iv)

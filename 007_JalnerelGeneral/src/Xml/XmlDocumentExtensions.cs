@@ -1,5 +1,4 @@
 using System.Xml;
-using Jalnerel.General.Xml;
 
 namespace Jalnerel.General.Xml
 {
