@@ -33,7 +33,7 @@ namespace Jalnerel.General.Types {
 			if (interfaceType == null) {
 				throw new ArgumentNullException("interfaceType");
 			}
-			TypeInfo lClass = type.GetTypeInfo();
+			TypeInfo typeInfo = type.GetTypeInfo();
 			TypeInfo interfaceInfo = interfaceType.GetTypeInfo();
 
 			// Rejected up front because IsAssignableFrom would otherwise answer a base-class
@@ -42,7 +42,7 @@ namespace Jalnerel.General.Types {
 				throw new InvalidOperationException("Specified interface type is not an interface");
 			}
 
-			return interfaceInfo.IsAssignableFrom(lClass);
+			return interfaceInfo.IsAssignableFrom(typeInfo);
 		}
 
 		public static ConstructorInfo[] GetConstructors(Type type) {
