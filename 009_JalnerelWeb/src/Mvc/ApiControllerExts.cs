@@ -19,8 +19,7 @@ namespace Jalnerel.Web.Mvc
             // Under WCF self-hosting, the remote endpoint is stored under this key instead.
             if (request.Properties.ContainsKey(RemoteEndpointMessageProperty.Name))
             {
-                RemoteEndpointMessageProperty prop;
-                prop = (RemoteEndpointMessageProperty)request.Properties[RemoteEndpointMessageProperty.Name];
+                var prop = (RemoteEndpointMessageProperty)request.Properties[RemoteEndpointMessageProperty.Name];
                 return prop.Address;
             }
 

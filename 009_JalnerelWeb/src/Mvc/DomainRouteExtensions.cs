@@ -533,8 +533,8 @@ namespace Jalnerel.Web.Mvc
 
                 // The URL pattern, defaults and constraints are only tried after the host has
                 // matched.
-                RouteData dataRouteData = BuildRouteData(httpContext);
-                if (dataRouteData == null)
+                RouteData routeData = BuildRouteData(httpContext);
+                if (routeData == null)
                 {
                     return null;
                 }
@@ -542,10 +542,10 @@ namespace Jalnerel.Web.Mvc
                 // Sets the controller value to the given one, or prefixes the captured value with it
                 if (Controller != null)
                 {
-                    UpdateControllerValue(dataRouteData.Values);
+                    UpdateControllerValue(routeData.Values);
                 }
 
-                return dataRouteData;
+                return routeData;
             }
             catch
             {

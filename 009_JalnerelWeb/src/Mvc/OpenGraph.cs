@@ -29,7 +29,7 @@ namespace Jalnerel.Web.Mvc
         /// <code>
         /// @OpenGraph.GetMetaTags(ViewBag, Request.Url.AbsoluteUri)
         /// </code>
-        public static System.Web.IHtmlString GetMetaTags(dynamic viewBag, string url)
+        public static IHtmlString GetMetaTags(dynamic viewBag, string url)
         {
             if (IsDataAvailable(viewBag))
             {
@@ -43,11 +43,11 @@ namespace Jalnerel.Web.Mvc
                   .AppendLine(string.Format("<meta property=\"og:url\" content=\"{0}\" />", HttpUtility.HtmlEncode(url)));
                 // Returned as HtmlString so that Razor writes it without encoding it a second
                 // time.
-                return new System.Web.HtmlString(sb.ToString());
+                return new HtmlString(sb.ToString());
             }
 
             // An empty string lets the view write the result unconditionally.
-            return new System.Web.HtmlString("");
+            return new HtmlString("");
         }
 
         /// <summary>
