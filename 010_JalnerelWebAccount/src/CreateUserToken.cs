@@ -22,16 +22,15 @@ namespace Jalnerel.Web.Account
 
         public UserToken Create()
         {
-            string url = "https://accounts.example/create-token/";
             HttpRequest request = new HttpRequest();
-            request.Url = url; 
+            request.Url = "https://accounts.example/create-token/";
             request.Method = HttpRequestMethod.Post; 
 
             request.Params.Add("email", UserDetails.Email);
             request.Params.Add("password", UserDetails.Password);
             request.Send();
 
-            ParseResponse(request.ResponseData.ToString());
+            ParseResponse(request.ResponseData);
             return UserToken;
         }
             
