@@ -58,14 +58,14 @@ namespace LANVERIX.ServerMessages
 
 			// Splits at the first ':' only, so colons in the body, such as in a time value, stay
 			// in the values.
-			string[] o = messageText.Split(new[] { ':' }, 2);
+			string[] parts = messageText.Split(new[] { ':' }, 2);
 
 			// Text with no ':' has no body and is rejected.
-			if (o.Length != 2)
+			if (parts.Length != 2)
 				return false;
 
-			messageName = o [0];
-			kvpValues = new SemicolonKeyValueReader (o [1]);
+			messageName = parts [0];
+			kvpValues = new SemicolonKeyValueReader (parts [1]);
 			return true;
 		}
 	}

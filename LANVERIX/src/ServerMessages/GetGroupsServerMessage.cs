@@ -25,18 +25,18 @@ namespace LANVERIX.ServerMessages
 		public override string FormatReply (object cbResult)
 		{
 			Group[] groups = (Group[])cbResult;
-			var l = new List<ServerMessageValue> ();
+			var values = new List<ServerMessageValue> ();
 
-			l.Add (new ServerMessageValue ("group_count", groups.Length));
+			values.Add (new ServerMessageValue ("group_count", groups.Length));
 			for (int i = 0; i < groups.Length; i++) {
 				// Names and descriptions are escaped so a ';' inside them does not end the value
 				// early.
-				l.Add(new ServerMessageValue(string.Format("group{0}_name", i), ServerMessageFromClient.Escaper.Escape(groups[i].Name)));
-				l.Add(new ServerMessageValue(string.Format("group{0}_desc", i), ServerMessageFromClient.Escaper.Escape(groups[i].Description)));
-				l.Add(new ServerMessageValue(string.Format("group{0}_id", i), groups[i].Id));
+				values.Add(new ServerMessageValue(string.Format("group{0}_name", i), ServerMessageFromClient.Escaper.Escape(groups[i].Name)));
+				values.Add(new ServerMessageValue(string.Format("group{0}_desc", i), ServerMessageFromClient.Escaper.Escape(groups[i].Description)));
+				values.Add(new ServerMessageValue(string.Format("group{0}_id", i), groups[i].Id));
 			}
 
-			return ServerMessageFromClient.Create ("get_groups_reply", l.ToArray());
+			return ServerMessageFromClient.Create ("get_groups_reply", values.ToArray());
 		}
 
 		public override void Parse(SemicolonKeyValueReader values)
