@@ -222,12 +222,12 @@ namespace LANVERIX.Mgr
 			if ( MessageBox.Show("De-register product key?", "Unregister key",
 						MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes )
 			{
-				DeregisterProductKeyAction a = new DeregisterProductKeyAction();
+				DeregisterProductKeyAction action = new DeregisterProductKeyAction();
 				try
 				{
 					// Runs before any local change, so if it throws, the local key is still intact
 					// when the prompt appears.
-					a.DeregisterProductKey(key.RegistrationId, LANVERIXRootServiceContext.Current.GetAccount().Token);
+					action.DeregisterProductKey(key.RegistrationId, LANVERIXRootServiceContext.Current.GetAccount().Token);
 					viewModel.Manager.DeleteProductKey(key);
 					viewModel.Service.RunMaintenance();
 				}
@@ -256,11 +256,11 @@ namespace LANVERIX.Mgr
 					// The refreshed registration id, validity date and maximum count are copied
 					// onto the selected key, then saved and followed by maintenance.
 					LANVERIX.Models.ProductKey key = viewModel.SelectedProductKey;
-					RefreshProductKeyAction a = new RefreshProductKeyAction();
-					RefreshProductKeyActionResult r = a.RefreshProductKey(key, LANVERIXRootServiceContext.Current.GetAccount().Token, Environment.MachineName);
-					key.RegistrationId = r.RegistrationId;
-					key.ValidTo = r.ValidTo;
-					key.MaxCount = r.MaxCount;
+					RefreshProductKeyAction action = new RefreshProductKeyAction();
+					RefreshProductKeyActionResult result = action.RefreshProductKey(key, LANVERIXRootServiceContext.Current.GetAccount().Token, Environment.MachineName);
+					key.RegistrationId = result.RegistrationId;
+					key.ValidTo = result.ValidTo;
+					key.MaxCount = result.MaxCount;
 					viewModel.Manager.UpdateProductKey(key);
 					viewModel.Service.RunMaintenance();
 				}
