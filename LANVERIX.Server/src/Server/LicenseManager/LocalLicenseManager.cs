@@ -191,20 +191,20 @@ namespace LANVERIX.Server.LicenseManager
         public virtual void UpdateProductKey(ProductKey pk)
         {
             db.UpdateProductKey(pk);
-            var o = ProductKeys.FirstOrDefault(k => k.Id == pk.Id);
+            var found = ProductKeys.FirstOrDefault(k => k.Id == pk.Id);
             // When the caller passed the very instance held in memory, it already carries the new
             // values. Fields are copied only onto a distinct instance.
-            if (o != null && o != pk)
+            if (found != null && found != pk)
             {
                 // Group membership is replaced as a whole, not merged with the old list.
-                o.GroupMembership.Clear();
-                o.GroupMembership.AddRange(pk.GroupMembership);
-                o.KeyString = pk.KeyString;
-                o.MaxCount = pk.MaxCount;
-                o.ProductId = pk.ProductId;
-                o.ProductKeyId = pk.ProductKeyId;
-                o.RegistrationId = pk.RegistrationId;
-                o.ValidTo = pk.ValidTo;
+                found.GroupMembership.Clear();
+                found.GroupMembership.AddRange(pk.GroupMembership);
+                found.KeyString = pk.KeyString;
+                found.MaxCount = pk.MaxCount;
+                found.ProductId = pk.ProductId;
+                found.ProductKeyId = pk.ProductKeyId;
+                found.RegistrationId = pk.RegistrationId;
+                found.ValidTo = pk.ValidTo;
             }
             AddLog(LogAction.ProductKeyUpdated, $"Key={pk.KeyString}, Id={pk.Id}, ValidTo={pk.ValidTo}");
         }
@@ -280,11 +280,11 @@ namespace LANVERIX.Server.LicenseManager
         public virtual void UpdateProduct(Product product)
         {
             db.UpdateProduct(product);
-            var o = Products.FirstOrDefault(k => k.Id == product.Id);
-            if (o != null && o != product)
+            var found = Products.FirstOrDefault(k => k.Id == product.Id);
+            if (found != null && found != product)
             {
-                o.Name = product.Name;
-                o.PassCode = product.PassCode;
+                found.Name = product.Name;
+                found.PassCode = product.PassCode;
             }
             AddLog(LogAction.ProductUpdated, $"Name={product.Name}, Id={product.Id}");
         }
@@ -333,11 +333,11 @@ namespace LANVERIX.Server.LicenseManager
         public virtual void UpdateGroup(Group group)
         {
             db.UpdateGroup(group);
-            var o = Groups.FirstOrDefault(k => k.Id == group.Id);
-            if (o != null && o != group)
+            var found = Groups.FirstOrDefault(k => k.Id == group.Id);
+            if (found != null && found != group)
             {
-                o.Description = group.Description;
-                o.Name = group.Name;
+                found.Description = group.Description;
+                found.Name = group.Name;
             }
             AddLog(LogAction.GroupUpdated, $"Name={group.Name}, Id={group.Id}");
         }
@@ -373,13 +373,13 @@ namespace LANVERIX.Server.LicenseManager
         public virtual void UpdateSession(Session session)
         {
             db.UpdateSession(session);
-            var o = Sessions.FirstOrDefault(k => k.Id == session.Id);
-            if (o != null && o != session)
+            var found = Sessions.FirstOrDefault(k => k.Id == session.Id);
+            if (found != null && found != session)
             {
-                o.Addr = session.Addr;
-                o.Established = session.Established;
-                o.IsValid = session.IsValid;
-                o.Riid = session.Riid;
+                found.Addr = session.Addr;
+                found.Established = session.Established;
+                found.IsValid = session.IsValid;
+                found.Riid = session.Riid;
             }
             AddLog(LogAction.SessionUpdated,
                    $"Id={session.Id}, Addr={session.Addr}, Established={session.Established}");
